@@ -50,6 +50,7 @@ public class Controller : MonoBehaviour
     public GameObject tip;
     public GameObject hand;
     public string version = "1";
+    public string url = "https://www.game-server.example/durkno2/init.php/";
     public GameObject genxingrp;
     public AudioClip bgm, durkjiao, alert;
     public AudioClip dagemoney, getmoney, bt;
@@ -100,7 +101,7 @@ public class Controller : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("uid", "1");
-        StartCoroutine(SendPost("https://www.game-server.example/durkno2/init.php/", form));
+        StartCoroutine(SendPost(url, form));
     }
     //读取数据
     IEnumerator SendPost(string _url, WWWForm _wForm)
