@@ -464,7 +464,7 @@ public class Controller : MonoBehaviour
     void updatefactory()
     {
         factorylist[0].transform.GetChild(1).GetComponent<UILabel>().text = "立即产出一只随机鸭鸭";
-        factorylist[0].transform.GetChild(2).GetComponent<UILabel>().text = model.suijicost[model.lv].ToString();
+        factorylist[0].transform.GetChild(2).GetComponent<UILabel>().text = model.suijicost[model.lv + ""].ToString();
         factorylist[1].transform.GetChild(1).GetComponent<UILabel>().text = "鸭厂获得金币数量上升当前(" + model.fatorylvlist[model.fatorylv + "chan"] + "金币/秒)";
         factorylist[1].transform.GetChild(2).GetComponent<UILabel>().text = model.fatorylvlist[model.fatorylv + "need"].ToString();
         if (model.fatorylv>=14)
@@ -535,12 +535,15 @@ public class Controller : MonoBehaviour
             changespeed();
             updatehead();
 
-            // The boost timers are zeroed directly, not through the 1-to-0 branch in timeshow, so
-            // that branch's clean-up does not run for them here.
+            // The boost timers are zeroed here, so their effects are undone here as timeshow's
+            // expiry does. The new player object already walks and moves at the base speed.
             k1time = 0;
             k2time = 0;
             k3time = 0;
             k4time = 0;
+            isdoublechan = false;
+            doubleexp = false;
+            updateinvoke();
             savedata();
         }
         else
@@ -1293,6 +1296,7 @@ public class Controller : MonoBehaviour
     }
     public void deletedata()
     {
-
+        ES3.DeleteKey("data");
+        SceneManager.LoadScene(1);
     }
 }

@@ -37,7 +37,7 @@ public class Soul : MonoBehaviour {
 		}
 	}
 
-	public void MarkDying()
+	public void die()
 	{
 		isdie = true;
 		// Removed after one second whether or not it reached the target.
