@@ -23,8 +23,7 @@ public static class Player
     {
         SceneManager.scenes[0] = Splash;
         SceneManager.scenes[1] = Game;
-        SceneManager.LoadScene(0);
-        Engine.Frame();
+        Engine.Load(0);
     }
 
     /// <summary>Carries out one command; only show has something to print.</summary>
