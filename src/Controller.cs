@@ -405,6 +405,7 @@ public class Controller : MonoBehaviour
                 // The name carries the level used for the experience reward in makesoul.
                 enemy.name = model.lv.ToString();
                 enemy.GetComponent<enmy>().enabled = true;
+                remaindurk++;
                 showtips("购买成功");
 
             }
