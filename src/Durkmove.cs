@@ -23,6 +23,7 @@ public class Durkmove : MonoBehaviour {
 	public bool ismove = false;
 	
 	bool canmove = true;
+	Tweener walk;
 
 	// Use this for initialization
 	void Start () {
@@ -56,8 +57,8 @@ public class Durkmove : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		// This runs every frame the button is held, so each frame starts a new tween toward the
-		// current point.
+		// This runs every frame the button is held, so each frame stops the last walk and starts a
+		// new tween toward the current point.
 		if(Input.GetMouseButton(0))
 			{
 		     Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -69,20 +70,21 @@ public class Durkmove : MonoBehaviour {
 
 					 // DOMove's second argument is a duration, so the walk takes speed seconds
 					 // however far away the tap is.
-					 transform.DOMove(new Vector3(hit.point.x, hit.point.y,transform.position.z), speed);
+					 if (walk != null) walk.Kill();
+					 walk = transform.DOMove(new Vector3(hit.point.x, hit.point.y,transform.position.z), speed);
 						 int feying = Animator.StringToHash("walk");
 					GetComponent<Animator>().SetBool(feying, true);
 					 ismove = true;
 
 				 }
-					 if(hit.transform.tag == "music" )
+					 if(hit.transform.tag == "music" && Input.GetMouseButtonDown(0))
 				 {
 					GameObject.FindGameObjectWithTag("controller").SendMessage("musicchoose");
 					hit.transform.GetComponent<BoxCollider2D>().enabled = false;
 				 }
-				 if(hit.transform.tag == "dage" )
+				 if(hit.transform.tag == "dage" && Input.GetMouseButtonDown(0))
 				 {
-				 GameObject.FindGameObjectWithTag("dage").SendMessage("hurt");
+				 hit.transform.SendMessage("hurt");
 
 				 }
 				}
@@ -121,10 +123,10 @@ public class Durkmove : MonoBehaviour {
 	   // Integer Range excludes the maximum: stopTime is 1 to 4 and moveTime is 1 to 19.
 	   stopTime = UnityEngine.Random.Range(1, 5);
 	   moveTime = UnityEngine.Random.Range(1, 20);
-	   // Both parts are positive, so each new leg heads up and right until Check reflects it. For
-	   // example, speed 5 gives 0.25 per frame.
-	   vel_x = speed/20;
-	   vel_y = speed/20;
+	   // Each new leg heads along a random diagonal until Check reflects it. speed is the tap walk's
+	   // duration, so the step shrinks as it grows: speed 1 gives 0.05 per frame, the halved 0.5 gives 0.1.
+	   vel_x = (Random.value < 0.5f ? -1 : 1)/(speed*20);
+	   vel_y = (Random.value < 0.5f ? -1 : 1)/(speed*20);
 
 	}
 

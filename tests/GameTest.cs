@@ -69,6 +69,16 @@ public abstract class GameTest : IDisposable
 
     protected static string Tap(Vector3 p) => FormattableString.Invariant($"tap {p.x} {p.y}");
 
+    /// <summary>Holds the button down at p for that many seconds, then lets go.</summary>
+    protected string Hold(Vector3 p, string seconds)
+    {
+        Input.mousePosition = p;
+        Input.held = true;
+        string output = Play("wait " + seconds);
+        Input.held = false;
+        return output;
+    }
+
     public void Dispose()
     {
         server?.Stop();

@@ -201,8 +201,10 @@ public class JobTests : GameTest
         Play("wait 41");
         var walker = Object.FindObjectsOfType<dage>().Single();
         int money = Saved("money");
-        string output = "";
-        for (int i = 0; i < 50; i++) output += Play(Tap(walker.transform.position), "wait 0.1");
+        string output = Hold(walker.transform.position, "0.5");
+        for (int i = 0; i < 48; i++) output += Play(Tap(walker.transform.position), "wait 0.1");
+        Assert.DoesNotContain("sound: dagemoney", output);
+        output += Play(Tap(walker.transform.position), "wait 0.1");
         Assert.Contains("sound: dagemoney", output);
         Assert.Null(Shown("enemygrp/dage(Clone)"));
         Assert.Equal(10, Count("coingrp/"));
@@ -231,7 +233,8 @@ public class JobTests : GameTest
     [Fact]
     public void Music_TappingTheSignTogglesSound_KeptBetweenRuns()
     {
-        Play("start", "wait 4", "tap 6.5 3");
+        Play("start", "wait 4");
+        Hold(new Vector3(6.5f, 3), "0.3");
         Assert.EndsWith("<musicoff>", Shown("paizi"));
         Assert.DoesNotContain("sound:", Play("click openfactory"));
         Play("start", "wait 4");

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -80,6 +82,23 @@ public class RuleTests : GameTest
         Object.FindObjectsOfType<Controller>().Single().k3time = 2;
         Play("wait 2", "tap -3 -5", "wait 0.6");
         Assert.DoesNotContain("(-3, -5,", Shown("durkgrp/durk1(Clone)"));
+    }
+
+    [Fact]
+    public void Boosts_UnderTheSpeedBoostTheAutoWalkGoesTwiceAsFast_EachLegAnyWay()
+    {
+        Seed();
+        var ways = new List<(int, int)>();
+        for (int i = 0; i < 8; i++)
+        {
+            Play("start", "wait 3.2", "click closelixian", "click openkj", "click k3", "wait 0.02", "click k1", "wait 0.5");
+            var duck = Object.FindObjectsOfType<Durkmove>().Single().transform;
+            var p = duck.position;
+            Play("wait 0.017");
+            Assert.Equal(0.1, Math.Abs(duck.position.x - p.x), 3);
+            ways.Add((Math.Sign(p.x), Math.Sign(p.y)));
+        }
+        Assert.Contains(ways, way => way != (1, 1));
     }
 
     [Fact]

@@ -42,6 +42,9 @@ namespace DG.Tweening
             return this;
         }
 
+        /// <summary>Stops the tween where it is, without its callback.</summary>
+        public void Kill() => running.Remove(this);
+
         internal static void Step(float deltaTime)
         {
             foreach (var t in running.ToArray())
