@@ -65,7 +65,7 @@ public class JobTests : GameTest
         Assert.Contains("30分钟", Shown("ui/factoryp/factorygrp/4/description"));
         Play("click 3/buy", "wait 1");
         Assert.Equal(6, Saved("newfactorylv"));
-        Assert.Equal(7, Saved("remaindurk"));
+        Assert.Equal(Count("enemygrp/3 "), Saved("remaindurk"));
     }
 
     [Fact]

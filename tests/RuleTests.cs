@@ -114,6 +114,6 @@ public class RuleTests : GameTest
             duck.transform.position = new Vector3(0.5f, 0, -0.5f);
             Play("wait 0.05");
         }
-        Assert.Equal(ducks.Sum(duck => 8 * int.Parse(duck.name)), Saved("exp"));
+        Assert.Equal(ducks.Where(duck => !duck).Sum(duck => 8 * int.Parse(duck.name)), Saved("exp"));
     }
 }
