@@ -27,8 +27,7 @@ public class Model
     {
         lvlist = new JsonData();
         TextAsset t = Resources.Load<TextAsset>("lvlist");
-        string json = t.text;
-        JsonData data = JsonMapper.ToObject(json);
+        JsonData data = JsonMapper.ToObject(t.text);
         for (int i = 0; i < data.Count; i++)
         {
             // Keys join the level and a suffix, so lv 3 gives "3need" and "3nick". A repeated lv
@@ -38,8 +37,7 @@ public class Model
         }
         fatorylvlist = new JsonData();
         t = Resources.Load<TextAsset>("factorylvlist");
-        string json1 = t.text;
-        data = JsonMapper.ToObject(json1);
+        data = JsonMapper.ToObject(t.text);
         for (int i = 0; i < data.Count; i++)
         {
             // The (int) casts throw if a JSON value is not an integer, such as 1.5.
@@ -48,8 +46,7 @@ public class Model
         }
         channenglist = new JsonData();
         t = Resources.Load<TextAsset>("channenglist");
-        string json2 = t.text;
-        data = JsonMapper.ToObject(json2);
+        data = JsonMapper.ToObject(t.text);
         for (int i = 0; i < data.Count; i++)
         {
             channenglist[data[i]["lv"] + "need"] = (int)data[i]["need"];
@@ -57,8 +54,7 @@ public class Model
         }
         newfactorylist = new JsonData();
         t = Resources.Load<TextAsset>("newfactorylist");
-        string json3 = t.text;
-        data = JsonMapper.ToObject(json3);
+        data = JsonMapper.ToObject(t.text);
         for (int i = 0; i < data.Count; i++)
         {
             newfactorylist[data[i]["lv"] + "need"] = (int)data[i]["need"];
@@ -66,8 +62,7 @@ public class Model
         }
         lixianlist = new JsonData();
         t = Resources.Load<TextAsset>("lixianlist");
-        string json4 = t.text;
-        data = JsonMapper.ToObject(json4);
+        data = JsonMapper.ToObject(t.text);
         for (int i = 0; i < data.Count; i++)
         {
             lixianlist[data[i]["lv"] + "need"] = (int)data[i]["need"];
@@ -75,8 +70,7 @@ public class Model
         }
         suijicost = new JsonData();
         t = Resources.Load<TextAsset>("suijicost");
-        string json5 = t.text;
-        data = JsonMapper.ToObject(json5);
+        data = JsonMapper.ToObject(t.text);
         for (int i = 0; i < data.Count; i++)
         {
             // This table is keyed by the level alone, such as "3".
