@@ -34,14 +34,12 @@ public class Durkmove : MonoBehaviour {
 		{
 		autowalkb = true;
 		
-		int feying = Animator.StringToHash("walk");
-		GetComponent<Animator>().SetBool(feying, true);
+		GetComponent<Animator>().SetBool(Animator.StringToHash("walk"), true);
 		}
 		void dontwalk()
 		{
 		autowalkb = false;
-		int feying = Animator.StringToHash("walk");
-		GetComponent<Animator>().SetBool(feying, false);
+		GetComponent<Animator>().SetBool(Animator.StringToHash("walk"), false);
 		}
 		bool menuopen;
 		void openmenu()
@@ -72,8 +70,7 @@ public class Durkmove : MonoBehaviour {
 					 // however far away the tap is.
 					 if (walk != null) walk.Kill();
 					 walk = transform.DOMove(new Vector3(hit.point.x, hit.point.y,transform.position.z), speed);
-						 int feying = Animator.StringToHash("walk");
-					GetComponent<Animator>().SetBool(feying, true);
+					GetComponent<Animator>().SetBool(Animator.StringToHash("walk"), true);
 					 ismove = true;
 
 				 }
@@ -94,8 +91,7 @@ public class Durkmove : MonoBehaviour {
 			// Releasing the button stops the walk animation only while autowalk is off.
 			if(!autowalkb)
 				{
-				int feying = Animator.StringToHash("walk");
-		GetComponent<Animator>().SetBool(feying, false);
+		GetComponent<Animator>().SetBool(Animator.StringToHash("walk"), false);
 		ismove = false;
 				}
 			}

@@ -27,8 +27,7 @@ public class enmy : MonoBehaviour
     void Start()
     {
 
-        int feying = Animator.StringToHash("walk");
-        GetComponent<Animator>().SetBool(feying, true);
+        GetComponent<Animator>().SetBool(Animator.StringToHash("walk"), true);
         Change();
         durk = GameObject.FindGameObjectWithTag("Player");
     }
