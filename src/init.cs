@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 public class init : MonoBehaviour
 {
 
-    bool i;
+    bool fade;
     // Use this for initialization
     void Start()
     {
@@ -12,14 +12,14 @@ public class init : MonoBehaviour
         Together.TGSDK.PreloadAd();
         // The fade starts at 2 s. At 0.02 per frame, full alpha clears in 50 frames, before the 3
         // s load at 60 fps.
-        Invoke("ito", 2);
+        Invoke("startfade", 2);
         Invoke("game", 3);
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (i)
+        if (fade)
         {
             GetComponent<UISprite>().alpha -= 0.02f;
         }
@@ -29,8 +29,8 @@ public class init : MonoBehaviour
 
         SceneManager.LoadScene(1);
     }
-    void ito()
+    void startfade()
     {
-        i = true;
+        fade = true;
     }
 }
