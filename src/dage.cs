@@ -25,7 +25,7 @@ public class dage : MonoBehaviour
 		if(!hit)
 			{
 			life--;
-			Invoke("bengz",0.1f);
+			Invoke("resethit",0.1f);
 			gameObject.GetComponent<TweenColor>().enabled = true;
 			if(life<=0)
 			{		
@@ -36,7 +36,7 @@ public class dage : MonoBehaviour
 			hit = true;
 			}
 		}
-		void bengz()
+		void resethit()
 		 {
 		 
 		 hit = false;
