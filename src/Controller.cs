@@ -114,8 +114,7 @@ public class Controller : MonoBehaviour
         }
         else
         {
-            string json = postData.text;
-            JsonData jsonData = JsonMapper.ToObject(json);
+            JsonData jsonData = JsonMapper.ToObject(postData.text);
 
 
 
@@ -815,7 +814,7 @@ public class Controller : MonoBehaviour
             hand.SetActive(false);
         }
         // For example, 30 of 120 experience gives a fill of 0.25.
-        expprogress.GetComponent<UISprite>().fillAmount = ((float)model.exp * 1f) / ((float)(int)model.lvlist[model.lv + "need"] * 1f);
+        expprogress.GetComponent<UISprite>().fillAmount = (float)model.exp / (int)model.lvlist[model.lv + "need"];
     }
     void updatehead()
     {
@@ -925,7 +924,7 @@ public class Controller : MonoBehaviour
         }
         else
         {
-            model.exp = model.exp + 8 * int.Parse(enmygo.name); ;
+            model.exp = model.exp + 8 * int.Parse(enmygo.name);
         }
         updateexp();
         for (int i = 0; i < 8; i++)
@@ -962,8 +961,7 @@ public class Controller : MonoBehaviour
         data["money"] = model.money;
         data["remaindurk"] = remaindurk;
         data["logout"] = GetTimeStamp();
-        string s = data.ToJson();
-        ES3.Save("data", s);
+        ES3.Save("data", data.ToJson());
     }
     public void closegenxin()
     {
