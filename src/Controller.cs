@@ -69,7 +69,7 @@ public class Controller : MonoBehaviour
     public GameObject lixiangrp;
     int logout;
     public UILabel lixianexp;
-    int t = 0;
+    int lixianexpnum = 0;
     public int k1time, k2time, k3time, k4time;
     public UILabel k1timeshow, k2timeshow, k3timeshow, k4timeshow;
     /// <summary>
@@ -219,12 +219,12 @@ public class Controller : MonoBehaviour
             // Offline experience is half the seconds since the last save. It is capped at 30 times
             // the offline-limit value. For example, 1000 s away with a limit of 10 gives min(500,
             // 300) = 300.
-            t = (int.Parse(GetTimeStamp()) - logout) / 2;
-            if (t > int.Parse(model.lixianlist[model.lixianlv + "time"].ToString()) * 30)
+            lixianexpnum = (int.Parse(GetTimeStamp()) - logout) / 2;
+            if (lixianexpnum > int.Parse(model.lixianlist[model.lixianlv + "time"].ToString()) * 30)
             {
-                t = int.Parse(model.lixianlist[model.lixianlv + "time"].ToString()) * 30;
+                lixianexpnum = int.Parse(model.lixianlist[model.lixianlv + "time"].ToString()) * 30;
             }
-            lixianexp.text = "离线经验:" + t;
+            lixianexp.text = "离线经验:" + lixianexpnum;
         }
         initfactory();
         updatemoney();
@@ -1229,15 +1229,15 @@ public class Controller : MonoBehaviour
 
     }
     /// <summary>
-    /// Adds the offline experience t that Onstart worked out. updateexp may clamp it to the level
-    /// requirement.
+    /// Adds the offline experience lixianexpnum that Onstart worked out. updateexp may clamp it to
+    /// the level requirement.
     /// </summary>
     void lixiancom()
     {
-        model.exp += t;
+        model.exp += lixianexpnum;
         savedata();
         updateexp();
-        print(t);
+        print(lixianexpnum);
     }
     /// <summary>
     /// Watching the ad in full doubles the offline experience. The panel closes only on a
@@ -1272,10 +1272,10 @@ public class Controller : MonoBehaviour
     }
     void lixiancom2()
     {
-        model.exp += t * 2;
+        model.exp += lixianexpnum * 2;
         savedata();
         updateexp();
-        print(t);
+        print(lixianexpnum);
     }
     void showtips(string s)
     {
